@@ -80,12 +80,14 @@ namespace VALRINIA.BlockTower
                 soundEnabled = true;
                 SoundOnIcon.gameObject.SetActive(true);
                 SoundOffIcon.gameObject.SetActive(false);
+                AudioListener.volume = 1;
             }
             else
             {
                 soundEnabled = false;
                 SoundOnIcon.gameObject.SetActive(false);
                 SoundOffIcon.gameObject.SetActive(true);
+                AudioListener.volume = 0;
             }
             
         }
