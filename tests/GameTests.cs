@@ -8,7 +8,8 @@ using Xunit;
 namespace VALRINIA.BlockTower
 {
     /// <summary>
-    /// The jobs, run through the start's scene builder on the engine stand-in's player loop.
+    /// The game as it is played, run through the start's scene builder on the engine stand-in's
+    /// player loop.
     /// </summary>
     public class GameTests
     {
