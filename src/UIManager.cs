@@ -171,7 +171,7 @@ namespace VALRINIA.BlockTower
             if (ShowAd())
             {
                 gameManager.currentCash = gameManager.currentCash + gameManager.AdCashRreward;
-            SetCash((string.Format("{0:0}", gameManager.currentCash)));
+            SetCash(string.Format("{0:0}", gameManager.currentCash));
                 PlayerPrefs.SetFloat("Cash", gameManager.currentCash);
             }
         }
@@ -276,7 +276,7 @@ namespace VALRINIA.BlockTower
                     gameManager.gameActive = true;
                     DisplayMenuUI(false);
                     gameManager.currentCash = gameManager.currentCash - gameManager.RetryCashRequired;
-                    SetCash((string.Format("{0:0}", gameManager.currentCash)));
+                    SetCash(string.Format("{0:0}", gameManager.currentCash));
                     PlayerPrefs.SetFloat("Cash", gameManager.currentCash);
                 }
             }
@@ -320,7 +320,7 @@ namespace VALRINIA.BlockTower
 
                 //Button 2
                 MenuButton2Text.text = actionName2.ToUpper();
-                MenuButton2.gameObject.SetActive((call2 == null) ? false : true);
+                MenuButton2.gameObject.SetActive(call2 != null);
                 MenuButton2.interactable = enabled2;
                 MenuButton2.onClick.RemoveAllListeners();
 
@@ -335,7 +335,7 @@ namespace VALRINIA.BlockTower
 
                 //Button 3
                 MenuButton3Text.text = actionName3.ToUpper();
-                MenuButton3.gameObject.SetActive((call3 == null) ? false : true);
+                MenuButton3.gameObject.SetActive(call3 != null);
                 MenuButton3.interactable = enabled3;
                 MenuButton3.onClick.RemoveAllListeners();
 
